@@ -8,8 +8,8 @@ using EncorePro.DAL.Interface.DataContainers.People;
 using EncorePro.DAL.Interface.DataContainers.Prescription;
 using EncoreLite.DAL;
 using Encore.DataContainers;
-using Zentevik.Obtedex.TherapyDataContainers.Base;
-using Zentevik.Obtedex.TherapyDataContainers.PTD;
+using Philips.Respironics.TherapyDataContainers.Base;
+using Philips.Respironics.TherapyDataContainers.PTD;
 using EncoreLite.Infrastructure;
 using EncoreLite.DataContainers;
 using EncorePro.DAL.Interface.DataContainers.Base;
@@ -299,13 +299,13 @@ namespace EncoreLite.BL
             Export.DeviceModel = download.PTD.ModelNumber;
             Export.DeviceSerial = download.PTD.SerialNumber;
             Export.DeviceFirmwareVersion = download.PTD.DeviceFirmwareVersion;
-            Export.Channels = new Dictionary<uint, List<Zentevik.Obtedex.TherapyDataContainers.PTD.Periodic.Channel>>();
+            Export.Channels = new Dictionary<uint, List<Philips.Respironics.TherapyDataContainers.PTD.Periodic.Channel>>();
             // Channel sets are copied entry by entry into a new dictionary, so a missing
             // ChannelSets gives an empty dictionary rather than null. The channel lists themselves
             // are the same instances, not copies.
             if (download.PTD.ChannelSets != null)
             {
-                foreach (KeyValuePair<uint, List<Zentevik.Obtedex.TherapyDataContainers.PTD.Periodic.Channel>> channelSet in download.PTD.ChannelSets)
+                foreach (KeyValuePair<uint, List<Philips.Respironics.TherapyDataContainers.PTD.Periodic.Channel>> channelSet in download.PTD.ChannelSets)
                 {
                     Export.Channels.Add(channelSet);
                 }
