@@ -74,9 +74,8 @@ namespace EncoreLite.BL
             _clinicianGUID = clinicianGUID;
             _clinicianFirstName = clinicianFirstName;
             _clinicianLastName = clinicianLastName;
-            // One export object builds this list across SaveDevicePrescriptions and SaveDownloads,
-            // and it is never cleared between calls, so reusing an instance carries earlier serial
-            // numbers into the next export.
+            // SaveDevicePrescriptions and SaveDownloads build this list for one export;
+            // SavePatientExport clears it at the start of each export.
             _serialNumbersRelatedToPatient = new List<string>();
         }
 
@@ -116,15 +115,16 @@ namespace EncoreLite.BL
             try
             {
                 _filePath = filePath;
+                _serialNumbersRelatedToPatient.Clear();
 
                 // Get the patient being archived
                 var patientList = PatientList.Factory();
                 patientList.SetCurrentPatient(patientGUID);
                 _patient = patientList.CurrentPatient;
 
-                // OpenOrCreate does not truncate; when the new export is shorter than an older
-                // file at this path, the old bytes past the end stay in the file.
-                _fileStream = new FileStream(_filePath, FileMode.OpenOrCreate);
+                // Create truncates an older file at this path, so no old bytes stay past the end
+                // of a shorter export.
+                _fileStream = new FileStream(_filePath, FileMode.Create);
                 _binaryFormatter = new BinaryFormatter();
 
                 #region SAVE EXPORT VERSION
@@ -950,7 +950,7 @@ namespace EncoreLite.BL
                 }
 
                 //Sort by date time - descending order based on interaction time
-                devicePrescriptions.OrderByDescending(x => x.InteractionTime);
+                devicePrescriptions = devicePrescriptions.OrderByDescending(x => x.InteractionTime).ToList();
 
                 #region SAVE DEVICE PRESCRIPTIONS
                 _binaryFormatter.Serialize(this._fileStream, devicePrescriptions);
