@@ -624,7 +624,7 @@ namespace EncoreLite.BL
             }
             catch (Exception e)
             {
-                Log.LogError("Error removing overlapping downloads.", e, System.Reflection.MethodInfo.GetCurrentMethod().GetType());
+                Log.LogError("Error removing overlapping downloads.", e, System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
             }
 
             return isDuplicate;
