@@ -97,11 +97,14 @@ namespace EncoreLite.Tests
 
             var middle = (TemplatedTherapyDataReport)InteractionsFacade.GetTherapyReport(download, TherapyReportType.Full, Day1.AddDays(1), Day1.AddDays(1));
             var firstDay = (TemplatedTherapyDataReport)InteractionsFacade.GetTherapyReport(download, TherapyReportType.Full, Day1, Day1);
+            var lastTwoDays = (TemplatedTherapyDataReport)InteractionsFacade.GetTherapyReport(download, TherapyReportType.Full, Day1.AddDays(1), Day1.AddDays(2));
 
             Assert.Equal((Day1.AddDays(1), Day1.AddDays(1)), (middle.Settings.StartDate, middle.Settings.EndDate));
             Assert.Equal(new[] { Day1.AddDays(1) }, middle.Settings.View.Day.GetWaveformTypesByDate().Keys);
             Assert.Equal(second, middle.Settings.View.DeviceRxInteraction.DeviceRx.InteractionGuid);
             Assert.Equal(first, firstDay.Settings.View.DeviceRxInteraction.DeviceRx.InteractionGuid);
+            Assert.Equal(new[] { Day1.AddDays(1), Day1.AddDays(2) }, lastTwoDays.Settings.View.Day.GetWaveformTypesByDate().Keys);
+            Assert.Equal((Day1.AddDays(1), Day1.AddDays(2), second), (lastTwoDays.Settings.StartDate, lastTwoDays.Settings.EndDate, lastTwoDays.Settings.View.DeviceRxInteraction.DeviceRx.InteractionGuid));
         }
 
         [Fact]
