@@ -17,7 +17,7 @@ using Xunit;
 
 namespace EncoreLite.Tests
 {
-    /// Fills the in-memory data layer the way the program does, one fresh patient per test.
+    // Fills the in-memory data layer the way the program does, one fresh patient per test.
     internal static class TestData
     {
         public static readonly DateTime FirstNight = new DateTime(2026, 3, 1, 22, 0, 0);
@@ -110,7 +110,7 @@ namespace EncoreLite.Tests
             return manager;
         }
 
-        /// Adds a download with one session a night from 22:00 to 06:00, each with the channel types given for it.
+        // Adds a download with one session a night from 22:00 to 06:00, each with the channel types given for it.
         public static DownloadInteraction AddDownload(Patient patient, string serialNumber, DateTime firstNight, params PeriodicChannelTypes[][] nights)
         {
             var ptd = new PatientTherapyDeviceData { ModelNumber = "500X", SerialNumber = serialNumber, DeviceFirmwareVersion = "1.2", StartRange = firstNight, EndRange = firstNight.AddDays(nights.Length).AddHours(-16), ChannelSets = new Dictionary<uint, List<Channel>>() };
