@@ -116,6 +116,7 @@ namespace EncoreLite.BL
             {
                 _filePath = filePath;
                 _serialNumbersRelatedToPatient.Clear();
+                _exportResult = EncorePro.DAL.Interface.DataContainers.ExportResults.Success;
 
                 // Get the patient being archived
                 var patientList = PatientList.Factory();

@@ -108,7 +108,7 @@ namespace EncoreLite.Tests
         }
 
         [Fact]
-        public void SavePatientExport_SecondExportWithTheSameObject_WritesOnlyThatPatientOverTheOlderFile()
+        public void SavePatientExport_LaterExportsWithTheSameObject_StartFromSuccessAndWriteOnlyThatPatientOverTheOlderFile()
         {
             Patient first = TestData.NewPatient("First");
             TestData.AddDeviceRx(first, "D-1", new DateTime(2026, 1, 10));
@@ -118,6 +118,7 @@ namespace EncoreLite.Tests
             TestData.AddDeviceRx(second, "D-9", new DateTime(2026, 1, 10));
             AddStatus("D-9");
             var export = new PatientExport(_clinician, "Ann", "Lee");
+            Assert.Equal(ExportResults.Fail, export.SavePatientExport(_path, Guid.NewGuid()));
             export.SavePatientExport(_path, first.Data.Guid);
 
             ExportResults result = export.SavePatientExport(_path, second.Data.Guid);
