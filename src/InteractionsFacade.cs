@@ -326,9 +326,9 @@ namespace EncoreLite.BL
 
                         TherapyDataReportParameters reportParameters = new TherapyDataReportParameters();
                         reportParameters.PatientDemographics = CreatePatient();
-                        // Any country other than the exact string "USA" counts as international,
-                        // including an empty or differently written value.
-                        reportParameters.IsOfficeInternational = (reportParameters.PatientDemographics.PatientAddress.Country != "USA");
+                        // The office is international when the country in the settings' address is
+                        // not the USA; an unknown or empty country counts as the default country.
+                        reportParameters.IsOfficeInternational = (reportCountry != Country.USA);
                         reportParameters.MaxDetailDays = DEFAULT_DETAIL_DAYS;
 
                         //Set the User Preferences for "Min Hrs Usage" "Unit of Pressure" and "Leak Displayed" 

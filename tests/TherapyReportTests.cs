@@ -73,17 +73,21 @@ namespace EncoreLite.Tests
         }
 
         [Fact]
-        public void GetTherapyReport_HiddenDeviceSettingsAndAnotherCountry()
+        public void GetTherapyReport_HiddenDeviceSettings_AndTheOfficeCountryDecidesInternational()
         {
             Patient patient = TestData.NewPatient();
             patient.Data.Demographics.Address.Country = "Canada";
             Settings.Factory().Data.ShowDeviceSettingsOnTherpayReports = false;
+            DownloadInteraction download = ThreeNights(patient);
 
-            TherapyReportSettings report = Report(ThreeNights(patient), TherapyReportType.Compliance);
+            TherapyReportSettings report = Report(download, TherapyReportType.Compliance);
+            patient.Data.Demographics.Address.Country = "USA";
+            Settings.Factory().Data.Address.Country = "Canada";
+            TherapyReportSettings canadianOffice = Report(download, TherapyReportType.Compliance);
 
             Assert.DoesNotContain(report.ReportTemplate.ReportComponents, c => c.Component == ReportElement.DeviceSettingsDetail);
             Assert.Equal(3, report.ReportTemplate.ReportComponents.Count);
-            Assert.True(report.Parameters.IsOfficeInternational);
+            Assert.Equal((false, true), (report.Parameters.IsOfficeInternational, canadianOffice.Parameters.IsOfficeInternational));
         }
 
         [Fact]
