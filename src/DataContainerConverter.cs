@@ -283,8 +283,7 @@ namespace EncoreLite.BL
             Export.InteractionTime = download.Data.InteractionTime;
             Export.InteractionType = download.Data.InteractionType;
             Export.LastUpdate = download.Data.UpdatedTime;
-            // This cast throws InvalidCastException if the PTD is not a PatientTherapyDeviceData.
-            Export.PTDContainer = (PatientTherapyDeviceData)download.PTD;
+            Export.PTDContainer = download.PTD;
 
             // Only the Summary format maps to PSTDSummary; every other format type is stored as
             // PTDSummary.

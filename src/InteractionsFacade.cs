@@ -463,7 +463,7 @@ namespace EncoreLite.BL
         {
             // This throws NullReferenceException when no patient is selected. It relies on
             // GetTherapyReport having selected the download's patient first.
-            Patient dalPatient = PatientList.Factory().CurrentPatient as Patient;
+            Patient dalPatient = PatientList.Factory().CurrentPatient;
 
             Philips.Respironics.ActiveReports.DataContainers.Patient patient = dalPatient.ConvertToActiveReportsPatient();
 
