@@ -236,11 +236,11 @@ namespace EncoreLite.BL
             // out.
             if (patient.Data.Demographics.LSValue > 0)
             {
-                PatientDTSetting LSPrecentSetting = new PatientDTSetting();
+                PatientDTSetting LSPercentSetting = new PatientDTSetting();
                 //LS percent = 50
-                LSPrecentSetting.SettingValue = patient.Data.Demographics.LSValue;
-                LSPrecentSetting.SettingDefinitionId = 50;
-                Export.PatientSettings.Add(LSPrecentSetting);
+                LSPercentSetting.SettingValue = patient.Data.Demographics.LSValue;
+                LSPercentSetting.SettingDefinitionId = 50;
+                Export.PatientSettings.Add(LSPercentSetting);
             }
             // A negative IncludeHistogram leaves the setting out; zero exports false and any
             // positive value exports true.

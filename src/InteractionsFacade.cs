@@ -74,10 +74,10 @@ namespace EncoreLite.BL
             switch (interaction.InteractionData.InteractionType)
             {
                 case InteractionTypes.TherapyChartsDownload:
-                    DownloadInteraction dil = interaction as DownloadInteraction;
+                    DownloadInteraction downloadInteraction = interaction as DownloadInteraction;
                     // If the manager is not a DownloadInteraction, report stays null and null is
                     // returned without an exception.
-                    if (dil != null) { report = GetTherapyReport(dil, TherapyReportType.Full); }
+                    if (downloadInteraction != null) { report = GetTherapyReport(downloadInteraction, TherapyReportType.Full); }
 
                     break;
                 case InteractionTypes.Device:
@@ -250,7 +250,7 @@ namespace EncoreLite.BL
                 //Populate PatientSummarizedTherapyDataView object with device prescription
                 PopulatePrescription(summarizedData.PSTD, 0, view);
 
-                PatientDemographics pd = dalPatient.ConvertPatientDemographics();
+                PatientDemographics patientDemographics = dalPatient.ConvertPatientDemographics();
 
                 DeviceData deviceData = CreateDeviceData(interaction.PTD.ModelNumber, interaction.PTD.SerialNumber, interaction.PTD.DeviceFirmwareVersion);
                 
@@ -268,10 +268,10 @@ namespace EncoreLite.BL
                         // from having been moved forward by one day during filtering.
                         DateTime selectedDate = startDate;
 
-                        WaveFormView originalView2 = new WaveFormView(view.Day);
-                        // The returned waveforms are not stored, and originalView2 is not used
+                        WaveFormView waveFormView = new WaveFormView(view.Day);
+                        // The returned waveforms are not stored, and waveFormView is not used
                         // again.
-                        originalView2.GetWaveforms(interaction.PTD);
+                        waveFormView.GetWaveforms(interaction.PTD);
                         WaveformReportSettings waveformReportSettings = therapyReportsManagementData.GetWaveformReportData((int)EncoreProducts.EncorePro, reportsPatientWaveform, selectedDate, view);
                         report = new WaveFormFlowDataReport(PresenterUtilities.ProductName, waveformReportSettings);
                         report.Run();
@@ -280,9 +280,9 @@ namespace EncoreLite.BL
 
                         // A missing or non-positive LsValue falls back to the value in the global
                         // settings.
-                        if (pd.LsValue <= 0)
+                        if (patientDemographics.LsValue <= 0)
                         {
-                            pd.LsValue = settings.Data.LSValue;
+                            patientDemographics.LsValue = settings.Data.LSValue;
                         }
 
                         bool includeHistogram = false;
@@ -398,12 +398,12 @@ namespace EncoreLite.BL
                             SummarizedSession session;
                             if (pstdv4.SummarizedSessions.TryGetValue(pstdv4.SummarizedSessions.Keys[index], out session))
                             {
-                                var ptDeviceRx = (IDeviceRxDataAccess)DIContext.GetObject("DeviceRxDataAccess");
-                                DeviceRxData eDeviceRx = ptDeviceRx.LoadDevicePrescriptionSettingsByDate(((SessionInfoV6)((SummarizedSessionV4)session).Information).EndTime, patientId);
+                                var deviceRxDataAccess = (IDeviceRxDataAccess)DIContext.GetObject("DeviceRxDataAccess");
+                                DeviceRxData deviceRxData = deviceRxDataAccess.LoadDevicePrescriptionSettingsByDate(((SessionInfoV6)((SummarizedSessionV4)session).Information).EndTime, patientId);
                                 var unitOfPressure = CoreReportUtilities.GetPatientUnitOfPressure(patientId);
                                 var translations = DeviceDefinitionUtilities.GetTranslations(Thread.CurrentThread.CurrentUICulture);
                                 // The time zone offset passed here is always 0.
-                                view.DeviceRxInteraction = CoreReportUtilities.MapDeviceRxDataToDeviceRxInteraction(PrescriptionConverter.ConvertUDFRxToEncoreRx(patientId, ((SummarizedSessionV4)session).Information, eDeviceRx, deviceSummarizationTimeZoneOffset), unitOfPressure, translations);
+                                view.DeviceRxInteraction = CoreReportUtilities.MapDeviceRxDataToDeviceRxInteraction(PrescriptionConverter.ConvertUDFRxToEncoreRx(patientId, ((SummarizedSessionV4)session).Information, deviceRxData, deviceSummarizationTimeZoneOffset), unitOfPressure, translations);
                                 break;
                             }
                         }
@@ -583,16 +583,16 @@ namespace EncoreLite.BL
                     // dates. The superseding branch below compares against those results, so it
                     // acts only on downloads the lookup returns.
                     IList<DeviceDownloadSummary> patientDownloads = patientList.CurrentPatient.GetDownloads(newDownload.Data.RawTherapyStartDate, newDownload.Data.RawTherapyEndDate);
-                    foreach (DeviceDownloadSummary dds in patientDownloads)
+                    foreach (DeviceDownloadSummary downloadSummary in patientDownloads)
                     {
                         // Skip the current record.
-                        if (dds.InteractionGuid != newDownload.Data.InteractionGUID)
+                        if (downloadSummary.InteractionGuid != newDownload.Data.InteractionGUID)
                         {
-                            if ((dds.SerialNumber == newDownload.Data.SerialNumber) &&
-                                (dds.RawTherapyStartDate == newDownload.Data.RawTherapyStartDate) &&
-                                (dds.RawTherapyEndDate == newDownload.Data.RawTherapyEndDate) &&
-                                (dds.HasOximetryData == newDownload.Data.HasOximetryData) &&
-                                (dds.HasWaveformData == newDownload.Data.HasWaveFormData))
+                            if ((downloadSummary.SerialNumber == newDownload.Data.SerialNumber) &&
+                                (downloadSummary.RawTherapyStartDate == newDownload.Data.RawTherapyStartDate) &&
+                                (downloadSummary.RawTherapyEndDate == newDownload.Data.RawTherapyEndDate) &&
+                                (downloadSummary.HasOximetryData == newDownload.Data.HasOximetryData) &&
+                                (downloadSummary.HasWaveformData == newDownload.Data.HasWaveFormData))
                             {
                                 // When an exact match exists, the new download is deleted and the
                                 // older one is kept. The loop still goes on, so later entries are
@@ -603,19 +603,19 @@ namespace EncoreLite.BL
                             else
                             {
                                 bool supercedsOlderData = true;
-                                supercedsOlderData = supercedsOlderData && (dds.SerialNumber == newDownload.Data.SerialNumber);
-                                supercedsOlderData = supercedsOlderData && (dds.RawTherapyStartDate == newDownload.Data.RawTherapyStartDate);
+                                supercedsOlderData = supercedsOlderData && (downloadSummary.SerialNumber == newDownload.Data.SerialNumber);
+                                supercedsOlderData = supercedsOlderData && (downloadSummary.RawTherapyStartDate == newDownload.Data.RawTherapyStartDate);
                                 // An older download is replaced when it has the same serial
                                 // number, start date and data flags, and ends no later than the
                                 // new one. Exact matches were handled in the branch above, so this
                                 // branch deletes the older copy only when the new one ends
                                 // strictly later.
-                                supercedsOlderData = supercedsOlderData && (dds.RawTherapyEndDate <= newDownload.Data.RawTherapyEndDate);
-                                supercedsOlderData = supercedsOlderData && (dds.HasOximetryData == newDownload.Data.HasOximetryData);
-                                supercedsOlderData = supercedsOlderData && (dds.HasWaveformData == newDownload.Data.HasWaveFormData);
+                                supercedsOlderData = supercedsOlderData && (downloadSummary.RawTherapyEndDate <= newDownload.Data.RawTherapyEndDate);
+                                supercedsOlderData = supercedsOlderData && (downloadSummary.HasOximetryData == newDownload.Data.HasOximetryData);
+                                supercedsOlderData = supercedsOlderData && (downloadSummary.HasWaveformData == newDownload.Data.HasWaveFormData);
                                 if (supercedsOlderData)
                                 {
-                                    patientList.CurrentPatient.DeleteInteraction(dds.InteractionGuid);
+                                    patientList.CurrentPatient.DeleteInteraction(downloadSummary.InteractionGuid);
                                 }
                             }
                         }

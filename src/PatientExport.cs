@@ -1284,7 +1284,7 @@ namespace EncoreLite.BL
             IList<DeviceStatusDT> deviceStatusDTs = new List<DeviceStatusDT>();
             try
             {
-                DeviceStatusDataAccess dsda = DeviceStatusDataAccess.Factory();
+                DeviceStatusDataAccess deviceStatusDataAccess = DeviceStatusDataAccess.Factory();
                 // The serial numbers are gathered by SaveDevicePrescriptions and SaveDownloads, so
                 // this must run after both; run earlier, the list is empty and no device status is
                 // exported.
@@ -1292,7 +1292,7 @@ namespace EncoreLite.BL
                 {
                     // Each serial number gets one status entry, in the order the numbers were
                     // collected, prescriptions first and then downloads.
-                    deviceStatusDTs.Add(DataContainerConverter.ConvertToDeviceStatusAndCapabilitiesExport(dsda.GetAutoIQTrialStatus(serialNumber)));
+                    deviceStatusDTs.Add(DataContainerConverter.ConvertToDeviceStatusAndCapabilitiesExport(deviceStatusDataAccess.GetAutoIQTrialStatus(serialNumber)));
                 }
                 #region SAVE DEVICE STATUS
                 _binaryFormatter.Serialize(this._fileStream, deviceStatusDTs);
