@@ -494,7 +494,7 @@ namespace EncoreLite.BL
             // Create Oximetry List 
             IList<DateTime> list = new List<DateTime>();
 
-            Settings settings = Settings.Factory();
+            Settings.Factory();
 
             // Summarize Data
             SummarizationReturnStatus summarizedData = TherapyDataSummarization.Summarize((float)(CoreAppUtilities.TimeZoneOffset), CoreAppUtilities.StartOfDayHour, interaction.PTD);
@@ -537,7 +537,7 @@ namespace EncoreLite.BL
             // Create WaveForm List 
             IList<DateTime> list = new List<DateTime>();
 
-            Settings settings = Settings.Factory();
+            Settings.Factory();
 
             // Summarize Data
             SummarizationReturnStatus summarizedData = TherapyDataSummarization.Summarize((float)(CoreAppUtilities.TimeZoneOffset), CoreAppUtilities.StartOfDayHour, interaction.PTD);

@@ -411,7 +411,6 @@ namespace EncoreLite.BL
                     //**********************************
                     //Physician retrieval for Demographics
                     //**********************************
-                    System.Guid physicianGuid = _patient.Data.Demographics.PhysicianGuid;
                     // An empty GUID means no referring physician is set, so nothing is looked up.
                     if (_patient.Data.Demographics.PhysicianGuid != Guid.Empty)
                     {
@@ -1092,7 +1091,6 @@ namespace EncoreLite.BL
         /// <returns>true:  save is successful; false: fail</returns>
         private bool SaveDownloads()
         {
-            string exceptionMessage = string.Empty;
             IList<DownloadDT> downloads = new List<DownloadDT>();
             try
             {
@@ -1120,7 +1118,7 @@ namespace EncoreLite.BL
                 }
                 catch (Exception exception)
                 {
-                    Log.LogDebug("An error occurred while retrieving downloads. " + exceptionMessage, exception, MethodBase.GetCurrentMethod().DeclaringType);
+                    Log.LogDebug("An error occurred while retrieving downloads.", exception, MethodBase.GetCurrentMethod().DeclaringType);
                     // A failure while reading downloads only downgrades the result to Warning; the
                     // downloads collected up to that point are still serialized.
                     _exportResult = EncorePro.DAL.Interface.DataContainers.ExportResults.Warning;
@@ -1133,7 +1131,7 @@ namespace EncoreLite.BL
             } // end try 
             catch (Exception exception)
             {
-                Log.LogDebug("An error occurred while exporting download data. " + exceptionMessage, exception, MethodBase.GetCurrentMethod().DeclaringType);
+                Log.LogDebug("An error occurred while exporting download data.", exception, MethodBase.GetCurrentMethod().DeclaringType);
                 throw;
             }
             finally
