@@ -222,7 +222,7 @@ namespace EncoreLite.BL
                 #region SAVE REMINDER INTERACTIONS
                 if (!SaveReminderInteractions())
                 {
-                    Encore.Logger.Log.LogInfo("FailToExport (SaveExpSaveReminderInteractionsortVersion)", MethodBase.GetCurrentMethod().DeclaringType);
+                    Encore.Logger.Log.LogInfo("FailToExport (SaveReminderInteractions)", MethodBase.GetCurrentMethod().DeclaringType);
                     return EncorePro.DAL.Interface.DataContainers.ExportResults.Fail;
                 }
                 #endregion
