@@ -71,10 +71,10 @@ namespace EncoreLite.Example
                 IsInAutoTrialMode = false, IsInAutoCheckMode = false, AutoBiLevelTrialCapable = false, BiLevelTrialCapable = true, AutoTrialCapable = true, AutoCheckCapable = true
             });
 
-            // J1: export the patient, then read the file back section by section.
+            // Export the patient, then read the file back section by section.
             string path = Path.Combine(Path.GetTempPath(), "patient-export.bin");
             var export = new PatientExport(Guid.NewGuid(), "Ann", "Lee");
-            Console.WriteLine("J1 export: " + export.SavePatientExport(path, patient.Data.Guid));
+            Console.WriteLine("Export: " + export.SavePatientExport(path, patient.Data.Guid));
             using (FileStream stream = File.OpenRead(path))
             {
                 var formatter = new BinaryFormatter();
@@ -87,14 +87,14 @@ namespace EncoreLite.Example
             }
             Console.WriteLine("   an unknown patient GUID: " + export.SavePatientExport(path, Guid.NewGuid()));
 
-            // J2 and J6: the report of each interaction, and the report patient.
+            // The report of each interaction, and the report patient.
             PatientList.Factory().SetCurrentPatient(patient.Data.Guid);
             foreach (IInteractionManager manager in new IInteractionManager[] { maskRx, humidifierRx, messages, patient.GetInteractionManager(deviceRx.InteractionGUID) })
             {
                 var report = (InteractionReport)InteractionsFacade.GetInteractionReport(manager);
                 string equipment = report.Interaction is EquipmentInteraction equipmentInteraction ? ", equipment " + equipmentInteraction.EquipmentType : string.Empty;
                 object hint = report.Interaction.GetType().GetProperty("InteractionHint").GetValue(report.Interaction);
-                Console.WriteLine("J2 " + manager.InteractionData.InteractionType + ": " + report.GetType().Name + " over " + report.Interaction.GetType().Name + " hint " + hint + equipment + ", mask " + report.Patient.CurrentMaskDescription);
+                Console.WriteLine("Interaction report " + manager.InteractionData.InteractionType + ": " + report.GetType().Name + " over " + report.Interaction.GetType().Name + " hint " + hint + equipment + ", mask " + report.Patient.CurrentMaskDescription);
             }
             try
             {
@@ -102,28 +102,28 @@ namespace EncoreLite.Example
             }
             catch (NotSupportedException exception)
             {
-                Console.WriteLine("J2 accessory: " + exception.Message);
+                Console.WriteLine("Interaction report accessory: " + exception.Message);
             }
             var reportPatient = InteractionsFacade.CreatePatient();
-            Console.WriteLine("J6 report patient: " + reportPatient.FirstName + " " + reportPatient.LastName + ", " + reportPatient.PatientAddress.City + ", mask " + InteractionsFacade.GetLastMaskPrescriptionforCurrentPatient(patient));
+            Console.WriteLine("Report patient: " + reportPatient.FirstName + " " + reportPatient.LastName + ", " + reportPatient.PatientAddress.City + ", mask " + InteractionsFacade.GetLastMaskPrescriptionforCurrentPatient(patient));
 
-            // J3: the therapy reports.
+            // The therapy reports.
             foreach (TherapyReportType type in new[] { TherapyReportType.Full, TherapyReportType.Compliance })
             {
                 TherapyReportSettings settings = ((TemplatedTherapyDataReport)InteractionsFacade.GetTherapyReport(download, type)).Settings;
-                Console.WriteLine("J3 " + type + ": template " + settings.ReportTemplate.TemplateName + " (" + string.Join(", ", settings.ReportTemplate.ReportComponents.Select(c => c.Component)) + "), days "
+                Console.WriteLine("Therapy report " + type + ": template " + settings.ReportTemplate.TemplateName + " (" + string.Join(", ", settings.ReportTemplate.ReportComponents.Select(c => c.Component)) + "), days "
                     + settings.StartDate.ToString("yyyy-MM-dd") + " to " + settings.EndDate.ToString("yyyy-MM-dd") + ", prescription of " + settings.View.DeviceRxInteraction.DeviceRx.InteractionTime.ToString("yyyy-MM-dd"));
             }
             WaveformReportSettings waveform = ((WaveFormFlowDataReport)InteractionsFacade.GetTherapyReport(download, TherapyReportType.Waveform, FirstNight.Date, FirstNight.Date)).Settings;
-            Console.WriteLine("J3 Waveform: WaveFormFlowDataReport of " + waveform.SelectedDate.ToString("yyyy-MM-dd"));
+            Console.WriteLine("Therapy report Waveform: WaveFormFlowDataReport of " + waveform.SelectedDate.ToString("yyyy-MM-dd"));
 
-            // J4: the days with oximetry and waveform data.
-            Console.WriteLine("J4 oximetry days: " + string.Join(", ", InteractionsFacade.GetOximetryDates(download).Select(d => d.ToString("yyyy-MM-dd"))));
-            Console.WriteLine("J4 waveform days: " + string.Join(", ", InteractionsFacade.GetWaveFormDates(download).Select(d => d.ToString("yyyy-MM-dd"))));
+            // The days with oximetry and waveform data.
+            Console.WriteLine("Oximetry days: " + string.Join(", ", InteractionsFacade.GetOximetryDates(download).Select(d => d.ToString("yyyy-MM-dd"))));
+            Console.WriteLine("Waveform days: " + string.Join(", ", InteractionsFacade.GetWaveFormDates(download).Select(d => d.ToString("yyyy-MM-dd"))));
 
-            // J5: a newer download of the same device and start supersedes the first one.
+            // A newer download of the same device and start supersedes the first one.
             DownloadInteraction newer = AddDownload(patient, FirstNight.AddDays(3).AddHours(8));
-            Console.WriteLine("J5 duplicate: " + InteractionsFacade.RemoveOverlappingDownloads(patient.Data.Guid, newer) + ", downloads left: "
+            Console.WriteLine("Overlap removal, duplicate: " + InteractionsFacade.RemoveOverlappingDownloads(patient.Data.Guid, newer) + ", downloads left: "
                 + string.Join(", ", patient.GetInteractionsByType(InteractionTypes.Download).Values.Cast<DeviceDownloadSummary>().Select(d => d.RawTherapyStartDate.ToString("yyyy-MM-dd HH:mm") + " to " + d.RawTherapyEndDate.ToString("yyyy-MM-dd HH:mm"))));
         }
 
